@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="AddTransactionLogDetail.aspx.cs" Inherits="FrontEnd_AddTransactionLogDetail" %>
