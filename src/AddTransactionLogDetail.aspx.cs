@@ -260,7 +260,7 @@ public partial class FrontEnd_AddTransactionLogDetail : System.Web.UI.Page
             catch (Exception ex)
             {
                 LogWriter.WriteLog("AddTransactionLogDetail.aspx", "Page_Load", ex.ToString(), "FE");
-                return true;
+                return false;
             }
         }
         else
