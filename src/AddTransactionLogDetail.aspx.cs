@@ -83,12 +83,12 @@ public partial class FrontEnd_AddTransactionLogDetail : System.Web.UI.Page
         {
             try
             {
-                hashTransactionType = Convert.ToString(Request.QueryString["type"]); // hash type is our app to decide which class to use for hash 
+                hashTransactionType = Request.QueryString["type"]; // hash type is our app to decide which class to use for hash 
                 //ensuring we will get paramaters either in query string or decrypted string
                 if ((hashTransactionType == "1" || hashTransactionType == "2") && Request.QueryString["enct"] != null)
                 {
                     // new wave implemenation for encryption and query string parsing
-                    string strHashQryStr = Convert.ToString(Request.QueryString["enct"]);
+                    string strHashQryStr = Request.QueryString["enct"];
                     // there are two types of hash implemenation: the first type is plain base64 and the second type is TDES encryption
 
                     // first hash type
@@ -222,7 +222,7 @@ public partial class FrontEnd_AddTransactionLogDetail : System.Web.UI.Page
                 {
                     for (int j = 0; j < lstColData.Length; j++)
                     {
-                        dtNew.Columns.Add(lstColData[j].Trim().ToString());
+                        dtNew.Columns.Add(lstColData[j].Trim());
                     }
                 }
                 #endregion
