@@ -227,18 +227,15 @@ public partial class FrontEnd_AddTransactionLogDetail : System.Web.UI.Page
                 }
                 #endregion
 
-                Dictionary<string, string> dicOut = new Dictionary<string, string>();
                 #region "Insert Record"
-                string ConStr = string.Empty;
                 SqlConnectionStringBuilder conBuilder = new SqlConnectionStringBuilder();
                 conBuilder.DataSource = DBIP;
                 conBuilder.InitialCatalog = DBName;
                 conBuilder.UserID = DBUID;
                 conBuilder.Password = DBPWD;
-                ConStr = conBuilder.ConnectionString;
 
                 Database DB;
-                DB = DatabaseFactory.CreateDatabase(ConStr, true);
+                DB = DatabaseFactory.CreateDatabase(conBuilder.ConnectionString, true);
 
                 intResponse = DB.ExecuteNonQuery("stp_AddOrUpdateSmartDealerTransactionCallLog"
                     ,
